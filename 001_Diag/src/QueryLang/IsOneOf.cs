@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Diag.QueryLang
+{
+    /// <summary>
+    /// Matches when the field equals any listed value; AddFilter appends, so duplicates repeat the
+    /// same comparison.
+    /// </summary>
+    public class IsOneOf : Query
+    {
+        public override string DataTableWhere => GetDataTableWhere();
+
+        public override string CommandTitle => "Is one of";
+        public List<Object> FilterItems { get; set; } = new List<Object>();
+        public IsOneOf() {}
+        public IsOneOf(string name, Type type) : base(name, type) {}
+
+        public override Query Create(string name, Type type)
+        {
+            return new IsOneOf(name, type);
+        }
+
+        protected override void OnCreateClone(Query that)
+        {
+            if ((that as IsOneOf) is { } q)
+            {
+                // The clone shares the source's list, so adding to either changes both.
+                FilterItems = q.FilterItems;
+            }
+        }
+        public override void AddFilter(object filter)
+        {
+            FilterItems.Add(filter);
+        }
+        public override void ClearFilter()
+        {
+            FilterItems.Clear();
+        }
+        public override void UpdateTitle()
+        {
+            // Header text fixes zero, so a comma goes only between values, never before the first.
+            var str  = new StringBuilder(IsFirstQuery ? Name + ": " + CommandTitle + ": " : $"{Logical}:{Name}: {CommandTitle}: ");
+            var zero = str.Length;
+            foreach (var item in FilterItems)
+            {
+                if (str.Length > zero)
+                {
+                    str.Append(", ");
+                }
+                // A null entry throws here; the list must hold no nulls.
+                var nameOf = item.ToString();
+                str.Append(nameOf.Length > MaxUiLen ? nameOf.Substring(0, MaxUiLen) + "..." : nameOf);
+            }
+            Title = str.ToString();
+        }
+
+        /// <summary>
+        /// Items are joined with ||; with no items the result is "()".
+        /// </summary>
+        private string GetDataTableWhere()
+        {
+            var str   = new StringBuilder("(");
+            foreach (var item in FilterItems)
+            {
+                // Length 1 means only "(" has been written, so no operator goes before the first
+                // item.
+                if (str.Length > 1)
+                {
+                    str.Append(" || ");
+                }
+                var nameOf = item is string ? "ConvertNull().Equals" : "Equals";
+                var s      = EscapeAllBackSlashes(item.ToString());
+                AppendRowField(str, nameOf, EscapeAllQuotes(s));
+            }
+            str.Append(")");
+            return str.ToString();
+        }
+    }
+}
