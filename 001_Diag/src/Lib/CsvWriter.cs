@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace Diag.Lib
@@ -63,23 +64,13 @@ namespace Diag.Lib
 
         public static string ToCSV(IEnumerable row, bool quote_all_fields = false)
         {
-            StringBuilder builder = new StringBuilder(1024);
-            foreach (var item in row)
-            {
-                // Fields are joined by commas, so an empty row gives an empty line.
-                builder.AppendDelimited(EncodeCell(item, quote_all_fields), ",");
-            }
-            return builder.ToString();
+            // Fields are joined by commas, so an empty row gives an empty line.
+            return string.Join(",", row.Cast<object>().Select(item => EncodeCell(item, quote_all_fields)));
         }
 
         public static string ToCSV(IEnumerable<string> row, bool quote_all_fields = false)
         {
-            StringBuilder builder = new StringBuilder(1024);
-            foreach (string item in row)
-            {
-                builder.AppendDelimited(EncodeCell(item, quote_all_fields), ",");
-            }
-            return builder.ToString();
+            return string.Join(",", row.Select(item => EncodeCell(item, quote_all_fields)));
         }
 
         private static string EncodeCell(object item, bool quote_all_fields = false)
