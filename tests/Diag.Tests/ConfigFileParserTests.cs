@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Diag.Tests
 {
+    [Collection(nameof(LogFile))]
     public class ConfigFileParserTests
     {
         [Fact]
