@@ -24,6 +24,9 @@ namespace Diag.Viewer.Win
 
             BaseAppTitle = Properties.Current.AppTitle;
             Title = BaseAppTitle;
+            menu.ItemsSource = MenuService.Current.Items;
+            PageService.Current.Pages.Connect().Bind(out var pageList).Subscribe();
+            pages.ItemsSource = pageList;
             // The view model keeps this window so it can retitle it when a report is opened.
             ViewModel = new ViewerMainWindowVm(this);
             this.WhenActivated(disposables =>

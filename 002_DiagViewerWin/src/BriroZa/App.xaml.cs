@@ -80,6 +80,9 @@ namespace BriroZa
             SetBaseAndPrivateTempDirs(e.Args);
             
             Assembly.Load("System.Data.DataSetExtensions");
+            // The fact editor and SdScript look these up among the loaded assemblies.
+            foreach (var name in new[] { "netstandard", "System.Linq", "System.Linq.Expressions", "System.Linq.Queryable", "MongoDB.Bson", "Realm" })
+                Assembly.Load(name);
 
             ((Ping)new Run(Diag.Telemetry.Reporting.Run.EditionType.Viewer)).Send();
             base.OnStartup(e);

@@ -47,6 +47,11 @@ public partial class ShowCompileOutput : ReactiveWindow<ShowCompileOutputVm>
                 .DisposeWith(disposables);
 
             this.OneWayBind(ViewModel,
+                vm => vm.CopyWarningsCmd,
+                v => v.copyWarningsButton.Command)
+                .DisposeWith(disposables);
+
+            this.OneWayBind(ViewModel,
                     vm => vm.Warnings,
                     v => v.warningsListView.ItemsSource)
                 .DisposeWith(disposables);

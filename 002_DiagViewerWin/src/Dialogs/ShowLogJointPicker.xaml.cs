@@ -3,7 +3,6 @@ using System.Reactive.Disposables;
 using System.Windows;
 using System.Windows.Controls;
 using Diag.Database;
-using Diag.Database.Models.Default;
 using Diag.Database.Models.DalreLin;
 using Diag.Ui.CustomControls;
 using Diag.Ui.Dialogs;

@@ -27,7 +27,7 @@ namespace Diag.Viewer.Win.Menu
                 new OpenReportMenu(CreatePagesList),
                 new OpenAsArchive(OpenReportMenu.CreatePagesList),
                 new SdSeparator(),
-                new MenuItem{Name = "Close", Header = "Close"},
+                new MenuItem{Name = "Close", Header = "Close", Command = ReactiveUI.ReactiveCommand.Create(() => System.Windows.Application.Current.MainWindow?.Close())},
             });
             // Returned as a one-item list so callers can merge it with other top-level menus.
             return new List<MenuItem>{fileMenu};

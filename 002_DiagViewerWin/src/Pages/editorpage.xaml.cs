@@ -46,14 +46,7 @@ namespace Diag.Viewer.Win.Pages
 """
 using Diag;
 using Diag.Database;
-using Diag.Database.Models.Dlp;
-using Diag.Database.Models.FileSystem;
-using Diag.Database.Models.Linux;
-using Diag.Database.Models.Network;
-using Diag.Database.Models.Sep;
-using Diag.Database.Models.Syvenor;
 using Diag.Database.Models.DalreLin;
-using Diag.Database.Models.Win;
 using Diag.Facts;
 using Diag.Facts.Win;
 using Diag.Lib;
