@@ -21,12 +21,7 @@ namespace Diag.Tests
 
         static string Template()
         {
-            var dir = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(dir, "Diag.sln")))
-            {
-                dir = Path.GetDirectoryName(dir);
-            }
-            var source = File.ReadAllText(Path.Combine(dir, "002_DiagViewerWin", "src", "Pages", "editorpage.xaml.cs"));
+            var source = File.ReadAllText(TestDir.InRepository("002_DiagViewerWin", "src", "Pages", "editorpage.xaml.cs"));
             var start = source.IndexOf("\"\"\"", source.IndexOf("string FactSource")) + 3;
             return source.Substring(start, source.IndexOf("\"\"\"", start) - start);
         }

@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Resources;
+using System.Xml.Linq;
 using Diag.CmdLineCommands;
 using Diag.Database.Models.DalreLin;
 using Diag.Telemetry;
 using Diag.Telemetry.Reporting;
+using Diag.Viewer.Win.Pages;
 using Realms;
 using Xunit;
 
@@ -19,6 +22,18 @@ namespace Diag.Tests
             cmdLine.Commands.AddRange(CmdLineShared.Commands);
             cmdLine.Init();
             return cmdLine;
+        }
+
+        [Fact]
+        public void StartupUriNamesAPageCompiledIntoTheViewer()
+        {
+            // App.xaml loads no markup, so WPF resolves its StartupUri against the root of the viewer's resources.
+            var app = XDocument.Load(TestDir.InRepository("002_DiagViewerWin", "src", "BriroZa", "App.xaml"));
+            var startupUri = new Uri(new Uri("http://root/"), app.Root.Attribute("StartupUri").Value);
+            var page = Path.ChangeExtension(startupUri.AbsolutePath.TrimStart('/'), ".baml").ToLowerInvariant();
+
+            using var resources = new ResourceReader(typeof(SdScript<>).Assembly.GetManifestResourceStream("DiagViewerWin.g.resources"));
+            Assert.Contains(page, resources.Cast<System.Collections.DictionaryEntry>().Select(e => (string)e.Key));
         }
 
         [Fact]
