@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using Diag.Database.Models.DalreLin;
 using Diag.Facts;
+using Diag.Viewer.Win.Dialogs;
 using Diag.Viewer.Win.Pages;
 using Realms;
 using Xunit;
@@ -87,6 +88,19 @@ namespace Diag.Tests
             Assert.Equal(1, compiled.CompileOutput.Errors);
             Assert.False(compiled.IsOk);
             Assert.Contains(compiled.CompileOutput.Messages, m => m.Contains("error CS0534"));
+        }
+
+        [Fact]
+        public void CompileOutputDialogListsWarningsApartFromErrors()
+        {
+            var compiled = SdScript<FactCreator>.Compile("using Diag.Facts;\n"
+                + "public class Fact : FactCreator { protected override FactStatus OnExecute(ISdFile f) { int x; return Nope(); } }");
+            var vm = new ShowCompileOutputVm { CompileOutput = compiled.CompileOutput };
+            using (vm.Activator.Activate())
+            {
+                Assert.Contains("error CS0103", Assert.Single(vm.Errors).Message);
+                Assert.Contains("warning CS0168", Assert.Single(vm.Warnings).Message);
+            }
         }
     }
 }

@@ -9,6 +9,7 @@ using System.Reactive;
 using System.Reactive.Disposables;
 using System.Reactive.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Diag.Ui;
 using Diag.Viewer.Win.Pages;
 
@@ -31,9 +32,9 @@ public class ShowCompileOutputVm : ViewModel
     {
         foreach (var m in CompileOutput.Messages)
         {
-            // Any message not starting with the exact lowercase text "warning" counts as an error,
-            // so messages of other kinds also land in the error list.
-            if (m.StartsWith("warning"))
+            // Roslyn's text marks a warning with "warning" at its start or after its position, as in
+            // "(2,92): warning CS0168: ..."; any other message, of whatever kind, lands in the error list.
+            if (Regex.IsMatch(m, @"^(\(\d+,\d+\): )?warning"))
                 _warnings.Add(new PickMessage(m));
             else
                 _errors.Add(new PickMessage(m));
