@@ -56,6 +56,27 @@ namespace Diag.Tests
         }
 
         [Fact]
+        public void ClonesKeepTheirSourcesFilter()
+        {
+            var isCount = new Is("Count", typeof(int));
+            isCount.AddFilter(5);
+            var isNot = new IsNot("Count", typeof(int));
+            isNot.AddFilter(9);
+            var oneOf = new IsOneOf("Product", typeof(string));
+            oneOf.AddFilter("Agent");
+            oneOf.AddFilter("Tool \"X\"");
+
+            foreach (var query in new Query[] { isCount, isNot, oneOf })
+            {
+                Assert.Equal(query.DataTableWhere, query.CreateClone().DataTableWhere);
+            }
+            var clone = oneOf.CreateClone();
+            oneOf.AddFilter("Viewer");
+            Assert.Equal(oneOf.DataTableWhere, clone.DataTableWhere);
+            Assert.Contains("Viewer", clone.DataTableWhere);
+        }
+
+        [Fact]
         public void TitlesNameTheFilterAndAreSeenWhenTheyChange()
         {
             var isNot = new IsNot("Name", typeof(string)) { IsFirstQuery = true };

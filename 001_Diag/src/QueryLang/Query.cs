@@ -35,13 +35,14 @@ namespace Diag.QueryLang
         public Type Type { get; set; }
         public bool    IsEditing     { get; set; }
         /// <summary>
-        /// Copies only Name, Type and IsEditing; filter values are copied only where OnCreateClone
-        /// is called.
+        /// Copies Name, Type and IsEditing, and hands this query to the clone's OnCreateClone,
+        /// which copies the filter values.
         /// </summary>
         public Query CreateClone()
         {
             var query = Create(Name, Type);
             query.IsEditing = IsEditing;
+            query.OnCreateClone(this);
             return query;
         }
         protected abstract void OnCreateClone(Query that);
