@@ -58,9 +58,9 @@ namespace Diag.Tests
         [Fact]
         public void ClonesKeepTheirSourcesFilter()
         {
-            var isCount = new Is("Count", typeof(int));
+            var isCount = new Is("Count", typeof(int)) { IsFirstQuery = true };
             isCount.AddFilter(5);
-            var isNot = new IsNot("Count", typeof(int));
+            var isNot = new IsNot("Count", typeof(int)) { Logical = Query.LogicalType.Or };
             isNot.AddFilter(9);
             var oneOf = new IsOneOf("Product", typeof(string));
             oneOf.AddFilter("Agent");
@@ -68,12 +68,15 @@ namespace Diag.Tests
 
             foreach (var query in new Query[] { isCount, isNot, oneOf })
             {
-                Assert.Equal(query.DataTableWhere, query.CreateClone().DataTableWhere);
+                var copy = query.CreateClone();
+                Assert.Equal(query.DataTableWhere, copy.DataTableWhere);
+                query.UpdateTitle();
+                copy.UpdateTitle();
+                Assert.Equal(query.Title, copy.Title);
             }
             var clone = oneOf.CreateClone();
             oneOf.AddFilter("Viewer");
-            Assert.Equal(oneOf.DataTableWhere, clone.DataTableWhere);
-            Assert.Contains("Viewer", clone.DataTableWhere);
+            Assert.DoesNotContain("Viewer", clone.DataTableWhere);
         }
 
         [Fact]

@@ -170,9 +170,9 @@ namespace Diag.Lib
                     int commapos = row.IndexOf(',', Pos);
                     int quotepos = row.IndexOf(quote, Pos);
 
-                    // With no comma, commapos is -1, so a quote in the last unquoted field is not
-                    // caught here.
-                    if (quotepos >= Pos && quotepos < commapos)
+                    // With no comma, commapos is -1, so a quote anywhere in the last unquoted field
+                    // is caught as well.
+                    if (quotepos >= Pos && (quotepos < commapos || commapos < 0))
                         throw new CsvException("Field containing a quote is not enclosed in quotes: " + row);
 
                     if (commapos < 0)

@@ -26,8 +26,8 @@ namespace Diag.QueryLang
         {
             if ((that as IsOneOf) is { } q)
             {
-                // The clone shares the source's list, so adding to either changes both.
-                FilterItems = q.FilterItems;
+                // The clone gets its own copy of the list, so adding to either leaves the other.
+                FilterItems = new List<Object>(q.FilterItems);
             }
         }
         public override void AddFilter(object filter)
@@ -57,7 +57,7 @@ namespace Diag.QueryLang
         }
 
         /// <summary>
-        /// Items are joined with ||; with no items the result is "()".
+        /// Items are joined with ||; with no items the result is "(false)", which matches no row.
         /// </summary>
         private string GetDataTableWhere()
         {
@@ -74,7 +74,7 @@ namespace Diag.QueryLang
                 var s      = EscapeAllBackSlashes(item.ToString());
                 AppendRowField(str, nameOf, EscapeAllQuotes(s));
             }
-            str.Append(")");
+            str.Append(FilterItems.Count == 0 ? "false)" : ")");
             return str.ToString();
         }
     }

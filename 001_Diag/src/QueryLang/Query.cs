@@ -35,13 +35,15 @@ namespace Diag.QueryLang
         public Type Type { get; set; }
         public bool    IsEditing     { get; set; }
         /// <summary>
-        /// Copies Name, Type and IsEditing, and hands this query to the clone's OnCreateClone,
-        /// which copies the filter values.
+        /// Copies Name, Type, IsEditing, Logical and IsFirstQuery, and hands this query to the
+        /// clone's OnCreateClone, which copies the filter values.
         /// </summary>
         public Query CreateClone()
         {
             var query = Create(Name, Type);
             query.IsEditing = IsEditing;
+            query.Logical = Logical;
+            query.IsFirstQuery = IsFirstQuery;
             query.OnCreateClone(this);
             return query;
         }
