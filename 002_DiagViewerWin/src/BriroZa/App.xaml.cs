@@ -37,7 +37,7 @@ namespace BriroZa
                         Directory.SetCurrentDirectory(dirName);
                 }
 
-                Locator.CurrentMutable.RegisterViewsForViewModels(Assembly.GetCallingAssembly());
+                Locator.CurrentMutable.RegisterViewsForViewModels(typeof(App).Assembly);
                 Locator.CurrentMutable.Register(() => new EditorPage(), typeof(IViewFor<EditorPageVm>));
                 
                 dllName = "SdSharedUi.dll";

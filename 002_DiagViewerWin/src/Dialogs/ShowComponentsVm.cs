@@ -154,6 +154,9 @@ public class ShowComponentsVm : ViewModel, IPickSelection
     {
         try
         {
+            // Filled apart and handed over whole, so the UI thread never enumerates a set that is
+            // still growing.
+            var pickItems = new SortedSet<PickItem>();
             using (var realm = UserData.DbConfig.GetRealm())
             {
                 // Realm's DISTINCT gives one archive per product short name, and null names are
@@ -163,14 +166,16 @@ public class ShowComponentsVm : ViewModel, IPickSelection
                     var pi = new PickItem(arc.ProductShortNameStr, this);
                     // The set is sorted, so items are ordered by PickItem's comparison, and any
                     // item it treats as equal is dropped.
-                    _pickItems.Add(pi);
+                    pickItems.Add(pi);
                 }
             }
 
+            _pickItems = pickItems;
             FilterItems();
         }
         catch (Exception e)
         {
+            System.Windows.MessageBox.Show("Error loading the components: " + e.Message);
         }
 
         // Set even if loading fails, so the list still appears and may be empty.

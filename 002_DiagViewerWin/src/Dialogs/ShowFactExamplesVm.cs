@@ -35,8 +35,10 @@ public class ShowFactExamplesVm : ViewModel
 
     protected override void OnActivated(CompositeDisposable disposables)
     {
-        // Runs on every activation, so a second activation adds the examples again and duplicates
-        // them.
+        // Runs on every activation; both lists are emptied first, so a second activation shows
+        // each example once.
+        _examples.Clear();
+        Examples.Clear();
         _examples.AddRange(Example.Examples);
 
         _examples.Connect()

@@ -33,16 +33,15 @@ namespace Diag.Viewer.Win.Menu
                 // A new list per click keeps the static lists untouched, so AddRange here never
                 // grows SharedThirdParties or the local list across repeated opens.
                 var thirdParties = new List<Diag.Ui.Dialogs.ThirdParty>();
-                // Shared entries go in first, but order does not matter here because everything is
-                // sorted by Name before display.
+                // Shared entries go in first, so theirs is kept for a package listed twice; everything
+                // is sorted by Name before display.
                 thirdParties.AddRange(Diag.Ui.Dialogs.ThirdParty.SharedThirdParties);
-                // Entries are not de-duplicated, so a package present both here and in the shared
-                // list, or twice here, is shown more than once.
+                // A package present both here and in the shared list, or twice here, is shown once by
+                // the DistinctBy below.
                 thirdParties.AddRange(_thirdParties);
                 var sdlg = new Ui.Dialogs.ShowThirdParty();
-                // Sorting by Name interleaves shared and local entries alphabetically; entries
-                // with equal names keep their insertion order because OrderBy is a stable sort.
-                sdlg.ViewModel.ThirdParties.AddRange(thirdParties.OrderBy(p1 => p1.Name).ToList());
+                // Sorting by Name interleaves shared and local entries alphabetically.
+                sdlg.ViewModel.ThirdParties.AddRange(thirdParties.DistinctBy(p1 => p1.Name).OrderBy(p1 => p1.Name).ToList());
                 // ShowDialog blocks until the dialog is closed, so the command does not return
                 // while the list is on screen.
                 sdlg.ShowDialog();

@@ -101,7 +101,7 @@ public class Fact : SdServicesFact
                 }
 
                 // Single throws if no loaded assembly, or more than one, has a listed name. The
-                // catch below then swallows the error and the editor stays uninitialised.
+                // catch below then tells the user, and the editor stays uninitialised.
                 var references = AppDomain.CurrentDomain.GetAssemblies();
                 var items = new Assembly[]
                 {
@@ -143,6 +143,7 @@ public class Fact : SdServicesFact
             }
             catch (Exception ex)
             {
+                MessageBox.Show("Error loading the editor: " + ex.Message);
             }
         }
 
@@ -241,6 +242,7 @@ public class Fact : SdServicesFact
                 }
                 catch (Exception e)
                 {
+                    MessageBox.Show("Error running the fact: " + e.Message);
                 }
             });
         }
