@@ -28,7 +28,7 @@ namespace Diag.Tests
         public void StartupUriNamesAPageCompiledIntoTheViewer()
         {
             // App.xaml loads no markup, so WPF resolves its StartupUri against the root of the viewer's resources.
-            var app = XDocument.Load(TestDir.InRepository("002_DiagViewerWin", "src", "BriroZa", "App.xaml"));
+            var app = XDocument.Load(TestDir.InRepository("DiagViewerWin", "src", "BriroZa", "App.xaml"));
             var startupUri = new Uri(new Uri("http://root/"), app.Root.Attribute("StartupUri").Value);
             var page = Path.ChangeExtension(startupUri.AbsolutePath.TrimStart('/'), ".baml").ToLowerInvariant();
 
