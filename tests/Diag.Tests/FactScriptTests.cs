@@ -22,7 +22,7 @@ namespace Diag.Tests
 
         static string Template()
         {
-            var source = File.ReadAllText(TestDir.InRepository("DiagViewerWin", "src", "Pages", "editorpage.xaml.cs"));
+            var source = File.ReadAllText(TestDir.InRepository("DiagViewerWin", "src", "Pages", "EditorPage.xaml.cs"));
             var start = source.IndexOf("\"\"\"", source.IndexOf("string FactSource")) + 3;
             return source.Substring(start, source.IndexOf("\"\"\"", start) - start);
         }
