@@ -19,7 +19,6 @@ namespace Diag.Viewer.Win.Menu
         /// </summary>
         public const string LtId = "Third Party Attributions";
 
-        // Diag.Viewer.Win.Menu.ThirdPartyMenu()
         public ThirdPartyMenu()
         {
             // The Name must stay free of whitespace for WPF to accept it, so the trim has to run

@@ -50,7 +50,6 @@ namespace Diag.Viewer.Win.Menu
             new LogJointPageVm(userData, CreateLogJointMainForm),
         };
 
-        // CreateLogJointMainForm()
         private static System.Windows.Forms.Form CreateLogJointMainForm()
         {
             // TopLevel false lets the form be hosted as a child control inside a page; a top-level
@@ -60,7 +59,6 @@ namespace Diag.Viewer.Win.Menu
             return form;
         }
 
-		// RequestFiles()
 		private static string[] RequestFiles()
 		{
 			// Files are taken from the current report's user data, not from any report passed in.
