@@ -59,7 +59,7 @@ namespace Diag.Tests
             var path = SdFileTempFolder.BuildPath(baseDir, 4711);
             Assert.NotEqual(path, SdFileTempFolder.BuildPath(baseDir, 4712));
 
-            SdFileTempFolder folder = new TempFolder(path);
+            var folder = new TempFolder(path);
             folder.Create();
             Assert.True(Directory.Exists(path));
         }
@@ -112,7 +112,7 @@ namespace Diag.Tests
             var before = File.Exists(EnttTelemetry.FilePath) ? File.ReadAllLines(EnttTelemetry.FilePath).Length : 0;
 
             new InvalidOperationException("boom").SendTelemetry("Unknown source", "UnhandledException");
-            ((Ping)new Run(Run.EditionType.Viewer)).Send();
+            new Run(Run.EditionType.Viewer).Send();
 
             var lines = File.ReadAllLines(EnttTelemetry.FilePath).Skip(before).Where(l => l.Contains(Telemetry.Properties.Current.SessionId)).ToList();
             Assert.Equal(2, lines.Count);

@@ -43,7 +43,7 @@ namespace Diag.QueryLang
 
         protected override void OnCreateClone(Query that)
         {
-            if ((that as Is) is { } q)
+            if (that is Is q)
             {
                 FilterItem = q.FilterItem;
             }

@@ -42,7 +42,7 @@ namespace Diag.QueryLang
 
         protected override void OnCreateClone(Query that)
         {
-            if ((that as IsNot) is { } q)
+            if (that is IsNot q)
             {
                 FilterItem = q.FilterItem;
             }

@@ -24,7 +24,7 @@ namespace Diag.QueryLang
 
         protected override void OnCreateClone(Query that)
         {
-            if ((that as IsOneOf) is { } q)
+            if (that is IsOneOf q)
             {
                 // The clone gets its own copy of the list, so adding to either leaves the other.
                 FilterItems = new List<Object>(q.FilterItems);

@@ -84,7 +84,7 @@ namespace BriroZa
             foreach (var name in new[] { "netstandard", "System.Linq", "System.Linq.Expressions", "System.Linq.Queryable", "MongoDB.Bson", "Realm" })
                 Assembly.Load(name);
 
-            ((Ping)new Run(Diag.Telemetry.Reporting.Run.EditionType.Viewer)).Send();
+            new Run(Diag.Telemetry.Reporting.Run.EditionType.Viewer).Send();
             base.OnStartup(e);
         }
 
@@ -95,7 +95,7 @@ namespace BriroZa
             // The private temp folder path includes the process id, so several viewers running at
             // once get separate folders.
             Diag.Properties.Current.PrivateTempDir = new Diag.TempFolder(Diag.SdFileTempFolder.BuildPath(Diag.Properties.Current.BaseDir, processId));
-            ((Diag.SdFileTempFolder)Diag.Properties.Current.PrivateTempDir).Create();
+            Diag.Properties.Current.PrivateTempDir.Create();
 
             var cmdLine = new Diag.CmdLine(args);
             cmdLine.Commands.AddRange(Diag.CmdLineCommands.CmdLineShared.Commands);

@@ -86,7 +86,7 @@ public class ShowComponentsVm : ViewModel, IPickSelection
             {
                 // Only string items are taken; SelectedComponents is never cleared, so pressing OK
                 // twice adds the names twice.
-                foreach (PickItem item in _pickItems.Where(o => o.IsSelected))
+                foreach (var item in _pickItems.Where(o => o.IsSelected))
                 {
                     if (item.Item is string value)
                     {
@@ -124,12 +124,7 @@ public class ShowComponentsVm : ViewModel, IPickSelection
     {
         var view = CollectionViewSource.GetDefaultView(_pickItems);
         if (string.IsNullOrEmpty(FilterText))
-            view.Filter = o =>
-            {
-                var pi = (PickItem)o;
-                return true;
-            };
-
+            view.Filter = o => true;
         else
             view.Filter = o =>
             {

@@ -63,10 +63,9 @@ namespace Diag.Viewer.Win.Dialogs
                 // Pressing OK with no grid still closes with true, leaving SelectedFiles empty.
                 if (SdDataGridVm?.DataGrid != null)
                 {
-                    foreach (var items in SdDataGridVm.DataGrid.SelectedItems)
+                    foreach (var item in SdDataGridVm.DataGrid.SelectedItems)
                     {
-                        var row = items as DataRowView;
-                        if (row != null)
+                        if (item is DataRowView row)
                         {
                             // Indexes 5 and 6 are ArchivePath and IsEncrypted in the column order
                             // built by CreateDataTable, so the two must change together.
