@@ -31,7 +31,7 @@ public partial class ShowCompileOutput : ReactiveWindow<ShowCompileOutputVm>
         Title = Properties.Current.ToolName;
         // The view model is created here, so callers fill Errors and Warnings through ViewModel
         // after construction.
-        base.ViewModel = new ShowCompileOutputVm();
+        ViewModel = new ShowCompileOutputVm();
         // Bindings are set up on activation and disposed on deactivation, so they do not outlive
         // the window.
         this.WhenActivated(disposables =>

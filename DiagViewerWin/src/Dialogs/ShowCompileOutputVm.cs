@@ -58,12 +58,12 @@ public class ShowCompileOutputVm : ViewModel
         CopyErrorsCmd = ReactiveCommand.Create<Unit>(p =>
         {
             CopyToClipboard(_errors.Items);
-        }, null, null);
+        });
 
         CopyWarningsCmd = ReactiveCommand.Create<Unit>(p =>
         {
             CopyToClipboard(_warnings.Items);
-        }, null, null);
+        });
     }
 
 

@@ -79,7 +79,7 @@ public class ShowComponentsVm : ViewModel, IPickSelection
 
                 // Re-runs the filter to recompute IsAllChecked from the visible items.
                 FilterItems();
-            }, null, null).DisposeWith(disposables);
+            }).DisposeWith(disposables);
 
 
             OkCmd = ReactiveCommand.Create<Unit>(p =>
@@ -95,7 +95,7 @@ public class ShowComponentsVm : ViewModel, IPickSelection
                 }
 
                 _close.Close(true);
-            }, null, null).DisposeWith(disposables);
+            }).DisposeWith(disposables);
 
             // Loading runs off the UI thread so the dialog stays responsive while the database is
             // queried.

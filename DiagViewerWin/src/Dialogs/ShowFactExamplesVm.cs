@@ -52,7 +52,7 @@ public class ShowFactExamplesVm : ViewModel
             // The dialog result is true only when an example is selected; with nothing selected it
             // closes with false.
             _close.Close(SelectedExample != null);
-        }, null, null);
+        });
 
     }
 

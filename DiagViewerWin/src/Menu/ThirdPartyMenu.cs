@@ -23,11 +23,11 @@ namespace Diag.Viewer.Win.Menu
         {
             // The Name must stay free of whitespace for WPF to accept it, so the trim has to run
             // on the constant and not be replaced by the raw text.
-            base.Name = ExtensionMethods.TrimAllWhitespace(LtId);
-            base.Header = LtId;
+            Name = ExtensionMethods.TrimAllWhitespace(LtId);
+            Header = LtId;
             // The Unit parameter is ignored; the command takes no input and always opens a modal
             // dialog.
-            base.Command = ReactiveCommand.Create<Unit>(p =>
+            Command = ReactiveCommand.Create<Unit>(p =>
             {
                 // A new list per click keeps the static lists untouched, so AddRange here never
                 // grows SharedThirdParties or the local list across repeated opens.
