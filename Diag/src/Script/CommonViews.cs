@@ -45,7 +45,7 @@ namespace Diag.Script
             get
             {
                 // Backslashes in the view path separate levels in the view tree.
-                var view = new ViewDbDataGrid("Applications\\Diagnostic Tool\\Cmds") {
+                return new ViewDbDataGrid("Applications\\Diagnostic Tool\\Cmds") {
                     DbQuery   = new DbRealmQuery( typeof(SdCmd) ) {
                         Columns = new List<DbColumn>()
                         {
@@ -65,7 +65,6 @@ namespace Diag.Script
                         }
                     }
                 };
-                return view;
             }
         }
 
@@ -77,7 +76,7 @@ namespace Diag.Script
         {
             get
             {
-                var view = new ViewDbDataGrid("Applications\\Diagnostic Tool\\Cmds Log") {
+                return new ViewDbDataGrid("Applications\\Diagnostic Tool\\Cmds Log") {
                     DbQuery   = new DbRealmQuery( typeof(SdCmdLog) ) {
                         Columns = new List<DbColumn>()
                         {
@@ -93,7 +92,6 @@ namespace Diag.Script
                         }
                     }
                 };
-                return view;
             }
         }
 
@@ -108,15 +106,14 @@ namespace Diag.Script
             {
                 // Any failure while building the archive item is logged, and the simpler
                 // constructor below is used with the same view path.
-                var view = new ViewEditorItem("Applications\\Diagnostic Tool\\Files\\Log",
-                                              new SdArchiveNonDb() {
-                                                  ArchivePath = fileName,
-                                                  Path = fileName,
-                                                  EncodingTypeStr = SdArchiveEncoding.TextN.ToString(),
-                                                  Name = Path.GetFileNameWithoutExtension(fileName),
-                                                  Extension = Path.GetExtension(fileName)
-                                              });
-                return view;
+                return new ViewEditorItem("Applications\\Diagnostic Tool\\Files\\Log",
+                                          new SdArchiveNonDb() {
+                                              ArchivePath = fileName,
+                                              Path = fileName,
+                                              EncodingTypeStr = SdArchiveEncoding.TextN.ToString(),
+                                              Name = Path.GetFileNameWithoutExtension(fileName),
+                                              Extension = Path.GetExtension(fileName)
+                                          });
             }
             catch (Exception e)
             {
@@ -138,7 +135,7 @@ namespace Diag.Script
         {
             get
             {
-                var view = new ViewDbDataGrid("Applications\\Diagnostic Tool\\SdMap") {
+                return new ViewDbDataGrid("Applications\\Diagnostic Tool\\SdMap") {
                     DbQuery   = new DbRealmQuery( typeof(SdMap) ) {
                         Columns = new List<DbColumn>()
                         {
@@ -150,7 +147,6 @@ namespace Diag.Script
                         }
                     }
                 };
-                return view;
             }
         }
         /// <summary>
@@ -160,7 +156,7 @@ namespace Diag.Script
         {
             get
             {
-                var view = new ViewDbDataGrid("Applications\\Diagnostic Tool\\Views") {
+                return new ViewDbDataGrid("Applications\\Diagnostic Tool\\Views") {
                     DbQuery   = new DbRealmQuery( typeof(SdView) ) {
                         Columns = new List<DbColumn>()
                         {
@@ -171,7 +167,6 @@ namespace Diag.Script
                         }
                     }
                 };
-                return view;
             }
         }
 

@@ -140,7 +140,7 @@ namespace Diag.Viewer.Win.Dialogs
         /// </summary>
         private DataTable CreateDataTable()
         {
-            var adUnPatchEmptyResultDt = new DataTable("ShowLogJointPickerVm")
+            return new DataTable("ShowLogJointPickerVm")
             {
                 Columns =
                 {
@@ -153,8 +153,6 @@ namespace Diag.Viewer.Win.Dialogs
                     DataColumnExtendedParameter.SetDbColumn(new DataColumn("IsEncrypted", typeof(bool)), new DbColumn("IsEncrypted", "IsEncrypted", false)),
                 }
             };
-
-            return adUnPatchEmptyResultDt;
         }
     }
 }
