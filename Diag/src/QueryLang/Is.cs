@@ -53,11 +53,11 @@ namespace Diag.QueryLang
         {
             var str = new StringBuilder("(");
             // Strings compare through ConvertNull first; other types use plain Equals.
-            var nameOf = FilterItem is string ? "ConvertNull().Equals" : "Equals";
+            var operation = FilterItem is string ? "ConvertNull().Equals" : "Equals";
             // Backslashes are doubled before quotes are escaped, so the backslash added for each
             // quote is not doubled again.
             var item = EscapeAllBackSlashes(FilterItem?.ToString());
-            AppendRowField(str, nameOf, EscapeAllQuotes(item));
+            AppendRowField(str, operation, EscapeAllQuotes(item));
             str.Append(")");
             return str.ToString();
         }

@@ -53,9 +53,9 @@ namespace Diag.QueryLang
             // A null FilterItem still yields a comparison with empty text, not an always-true
             // clause.
             var str = new StringBuilder("(!");
-            var nameOf = FilterItem is string ? "ConvertNull().Equals" : "Equals";
+            var operation = FilterItem is string ? "ConvertNull().Equals" : "Equals";
             var item = EscapeAllBackSlashes(FilterItem?.ToString());
-            AppendRowField(str, nameOf, EscapeAllQuotes(item));
+            AppendRowField(str, operation, EscapeAllQuotes(item));
             str.Append(")");
             return str.ToString();
         }

@@ -50,8 +50,8 @@ namespace Diag.QueryLang
                     str.Append(", ");
                 }
                 // A null entry throws here; the list must hold no nulls.
-                var nameOf = item.ToString();
-                str.Append(nameOf.Length > MaxUiLen ? nameOf.Substring(0, MaxUiLen) + "..." : nameOf);
+                var text = item.ToString();
+                str.Append(text.Length > MaxUiLen ? text.Substring(0, MaxUiLen) + "..." : text);
             }
             Title = str.ToString();
         }
@@ -70,9 +70,9 @@ namespace Diag.QueryLang
                 {
                     str.Append(" || ");
                 }
-                var nameOf = item is string ? "ConvertNull().Equals" : "Equals";
+                var operation = item is string ? "ConvertNull().Equals" : "Equals";
                 var s      = EscapeAllBackSlashes(item.ToString());
-                AppendRowField(str, nameOf, EscapeAllQuotes(s));
+                AppendRowField(str, operation, EscapeAllQuotes(s));
             }
             str.Append(FilterItems.Count == 0 ? "false)" : ")");
             return str.ToString();

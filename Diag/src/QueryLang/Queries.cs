@@ -17,7 +17,7 @@ namespace Diag.QueryLang
         /// </summary>
         public static string CreateDataTableWhere(List<Query> queries)
         {
-            var str     = new StringBuilder("row => ");
+            var str     = new StringBuilder(Query.RowFieldStart);
             var isFirst = true;
             foreach (var query in queries)
             {

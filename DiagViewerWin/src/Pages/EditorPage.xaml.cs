@@ -103,7 +103,7 @@ public class Fact : SdServicesFact
                 // Single throws if no loaded assembly, or more than one, has a listed name. The
                 // catch below then tells the user, and the editor stays uninitialised.
                 var references = AppDomain.CurrentDomain.GetAssemblies();
-                var items = new Assembly[]
+                var hostAssemblies = new Assembly[]
                 {
                     Assembly.Load("RoslynPad.Roslyn.Windows"),
                     Assembly.Load("RoslynPad.Editor.Windows"),
@@ -113,7 +113,7 @@ public class Fact : SdServicesFact
                 // SdScript.Compile builds its own, shorter list, so code can pass here and still
                 // fail on Run.
                 var hostRef = RoslynHostReferences.NamespaceDefault;
-                var refRef = new[]
+                var referenceAssemblies = new[]
                 {
                     typeof(object).Assembly,
                     typeof(SdFact).Assembly,
@@ -127,8 +127,8 @@ public class Fact : SdServicesFact
                 };
 
                 var roslynHost = new RoslynHost(
-                    items,
-                    hostRef.With(null, ["Realm"], refRef),
+                    hostAssemblies,
+                    hostRef.With(null, ["Realm"], referenceAssemblies),
                     null,
                     null);
 

@@ -43,7 +43,7 @@ namespace Diag.Viewer.Win.Pages
             var netsystem = references.Single(a => a.GetName().Name == "System.Runtime");
             // Looked up but not added to the reference list; Realm is referenced through
             // typeof(Realm).Assembly instead.
-            var realmm = references.Single(a => a.GetName().Name == "Realm");
+            var realm = references.Single(a => a.GetName().Name == "Realm");
 
             // Only the namespaces of these types are imported, not the types themselves.
             var namespaces = new Type[] 
