@@ -34,7 +34,7 @@ namespace Diag.QueryLang
             var item = FilterItem?.ToString();
             // Values longer than MaxUiLen (40) are cut to 40 characters plus "...", so a
             // 50-character value shows 43 characters.
-            var str  = item?.Length > MaxUiLen ? item?.Substring(0, MaxUiLen) + "..." : item;
+            var str  = item?.Length > MaxUiLen ? item.Substring(0, MaxUiLen) + "..." : item;
             // The first query in a list has no logical prefix, e.g. "Name:Is:x"; later ones read
             // "Or:Name:Is:x".
             Title = IsFirstQuery ? Name + ":" + CommandTitle + ":" + str

@@ -249,7 +249,7 @@ public class Fact : SdServicesFact
 
         private void LoadExample()
         {
-            var examplesDlg = new Viewer.Win.Dialogs.ShowFactExamples();
+            var examplesDlg = new Dialogs.ShowFactExamples();
             var res = examplesDlg.ShowDialog();
             if (res != true)
             {
